@@ -1,0 +1,7 @@
+namespace NORTERIX
+{
+	public enum PanelType
+	{
+		City, Food, TopPanel, AudioMenuPanel , Popup , MenuPanel  
+	}
+}
