@@ -88,6 +88,13 @@ namespace NORTERIX{
 				soundDic[root.Name][item.GetAttribute("name")].clip = t.asset as AudioClip;
 				soundDic[root.Name][item.GetAttribute("name")].volume = float.Parse(item.GetAttribute("volume"));
 			}
+			isInitOver = true;
+			if(CloudRecoTrackableEventHandler.Instance.focusOn){
+				CloudRecoTrackableEventHandler.Instance.LoadedShow();
+			}else{
+				CloudRecoTrackableEventHandler.Instance.m_ScanLine.ShowScanLine(true);
+				UISystem.Instance.ShowScan(false, false);
+			}
 		}
 
 

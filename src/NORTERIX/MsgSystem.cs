@@ -2,9 +2,6 @@ using NORTERIX;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-public delegate void MsgArg0();
-public delegate void MsgArg1(object obj);
-public delegate void MsgArg2(object obj);
 
 namespace NORTERIX
 {

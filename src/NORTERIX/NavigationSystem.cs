@@ -1,4 +1,3 @@
-using Ricimi;
 using NORTERIX;
 using System.Collections;
 using System.Collections.Generic;

@@ -29,7 +29,7 @@ namespace NORTERIX
 			}
 		}
 		HttpDownLoad http;
-		private string url;
+		public string url;
 		private string resPath;
 		private GameObject box;
 		private GameObject buttonBox;
@@ -121,6 +121,16 @@ namespace NORTERIX
          
 
 
+		}
+		/// <summary>
+		/// 交出已加载的assetbundle
+		/// </summary>
+		public IEnumerator LoadAssetBundle(string assetBundleName, Action<AssetBundle> handler)
+		{
+			AssetBundle bundle = null;
+			allAssetBundles.TryGetValue (assetBundleName, out bundle);
+			handler (bundle);
+			yield break;
 		}
 		public void LoadLocalAssetSync<T>(string assetBundleName, string assetName, Action<T> hander) where T : UnityEngine.Object
 		{
@@ -335,7 +345,7 @@ namespace NORTERIX
 			if (!go.activeInHierarchy) {
 				go.SetActive (true);
 			}
-			go.transform.SetParent (GameObject.Find ("GameObject").transform);
+			go.transform.SetParent (parent.transform);
 			go.transform.localScale = new Vector3 (1f, 1f, 1f);
 			go.transform.localEulerAngles = new Vector3 (0, 0, 0);
 			go.transform.localPosition = new Vector3 (0, 0, 0);

@@ -1,4 +1,3 @@
-using CCtext.Scripts;
 using System.Collections.Generic;
 using UnityEngine;
 

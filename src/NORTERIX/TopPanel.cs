@@ -24,7 +24,7 @@ namespace NORTERIX
             AudioSystem.Instance.PlaySfx("common", "eButtonHit",false);
             if (SystemManager.Instance.GetCurrentSys() != null)
             {
-                if (SystemManager.Instance.GetCurrentSys().sysType == ModeSystemType.Explore)
+                if (SystemManager.Instance.GetCurrentSys().sysType == ModeSystemType.Navigation)
                 {
                     if (SystemManager.Instance.GetCurrentSys().isSystemActive)
                     {
