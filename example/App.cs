@@ -63,7 +63,7 @@ public class App
         CloudRecoBehaviour cloudReco = recognition.AddComponent<CloudRecoBehaviour>();
         recognition.AddComponent<CloudRecoEventHandler>();
         GameObject target = Make("ImageTarget");
-        target.transform.position = new Vector3(0, 0, 5);
+        target.transform.position = new Vector3(0, -1, 5);
         target.AddComponent<ImageTargetBehaviour>();
         CloudRecoContentManager content = target.AddComponent<CloudRecoContentManager>();
         content.place = Make("GameObject", target);
@@ -117,9 +117,10 @@ public class App
                 string path = words[0] == "drag" ? string.Join(" ", parts.SkipLast(1)) : arg;
                 GameObject ui = EngineHost.FindAny(path);
                 if (ui == null) return "no " + path;
+                string note = ui.activeInHierarchy ? "" : " (hidden on screen)";
                 if (words[0] == "click") EngineHost.Click(ui);
                 else EngineHost.Drag(ui, float.Parse(parts.Last(), System.Globalization.CultureInfo.InvariantCulture));
-                return words[0] + "ed " + path + (ui.activeInHierarchy ? "" : " (hidden on screen)");
+                return words[0] + "ed " + path + note;
             case "wait":
                 Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
                 return "";

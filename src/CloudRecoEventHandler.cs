@@ -46,19 +46,20 @@ public class CloudRecoEventHandler : MonoBehaviour, ICloudRecoEventHandler
         TrackerManager.Instance.GetTracker<ObjectTracker>().TargetFinder.EnableTracking(targetSearchResult, CloudRecoTrackableEventHandler.Instance.gameObject);
     }
 
-    //资源包已在本地: 加载并生成系统
+    //资源包已在本地: 已有系统的设为当前系统, 否则加载并生成系统
     private void OnUpdateFinish(object name)
     {
         string prefix = currentMetadata.prefix;
+        BaseSystem sys = SystemManager.Instance.GetSystemByPrefix(prefix);
+        if (sys != null)
+        {
+            SystemManager.Instance.SetCurrentSystem(sys);
+            return;
+        }
         bool character = currentMetadata.mode == "Two";
         ResourceSystem.Instance.PreloadAssetAsync(prefix, (go) =>
         {
-            BaseSystem sys = SystemManager.Instance.GetSystemByPrefix(prefix);
-            if (sys != null)
-            {
-                SystemManager.Instance.SetCurrentSystem(sys);
-            }
-            else if (character)
+            if (character)
             {
                 SystemManager.Instance.NewCharacterSystem(go, prefix);
             }

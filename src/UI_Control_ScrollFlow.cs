@@ -20,7 +20,7 @@ public class UI_Control_ScrollFlow : MonoBehaviour, IDragHandler, IEndDragHandle
 
     public float GetApa(float v)
     {
-        return Mathf.Clamp01(1 - Mathf.Abs(v));
+        return Mathf.Clamp01(1 - Mathf.Abs(v) * 0.5f);
     }
 
     public float GetScale(float v)

@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using NORTERIX;
+using UnityEngine;
+using Vuforia;
+using Xunit;
+using static Harness;
+
+public class ScanTests
+{
+    static TextMesh LoadingText => Find("ImageTarget/GameObject/loading/text")?.GetComponent<TextMesh>();
+
+    [Fact]
+    public void Scan_PackageNotOnDevice_ShowsLoadingWithSize()
+    {
+        using Harness h = new Harness();
+        h.Run("show wulumuqi");
+        h.Until(() => LoadingText != null && LoadingText.GetComponent<Renderer>().enabled, "the loading object");
+        Assert.Equal("资源包大小：2.50M", LoadingText.text);
+        Assert.Equal("Urumqi City Guide", PlayerPrefs.GetString("Project_wulumuqi"));
+    }
+
+    [Fact]
+    public void Download_ProgressGoesOnWhileHidden_ThenContentLoads()
+    {
+        using Harness h = new Harness(slowServer: true);
+        h.Run("show wulumuqi");
+        h.Until(() => LoadingText != null, "the loading object");
+        h.Wait(0.1f);
+        Assert.Equal("tapped download", h.Run("tap download"));
+        h.Until(() => LoadingText.text.StartsWith("下载进度："), "progress");
+        h.Run("hide");
+        h.Until(() => Find("Canvas/MenuPanel/Download").activeInHierarchy && Text("Canvas/MenuPanel/Download/Size") != "", "the 2D download view");
+        Assert.Equal(Find("ResourceSystem"), Find("ResourceSystem/loading").transform.parent.gameObject);
+        h.Run("show wulumuqi");
+        h.Until(() => LoadingText != null && LoadingText.GetComponent<Renderer>().enabled, "the loading object again");
+        h.Until(() => Content("wulumuqi") != null, "the content");
+        foreach (string file in Directory.GetFiles(Packages, "wulumuqi_*"))
+            Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(h.Data, "Project_wulumuqi", Path.GetFileName(file))));
+        Assert.Equal(1, PlayerPrefs.GetInt("download_wulumuqi"));
+    }
+
+    [Fact]
+    public void Download_ResumesFromTheBytesOnDisk()
+    {
+        using Harness h = new Harness();
+        string dir = Directory.CreateDirectory(Path.Combine(h.Data, "part")).FullName;
+        byte[] whole = File.ReadAllBytes(Path.Combine(Packages, "wulumuqi_wulumuqi"));
+        File.WriteAllBytes(Path.Combine(dir, "wulumuqi_wulumuqi"), whole.Take(1000).ToArray());
+        HttpDownLoad http = new HttpDownLoad();
+        long fetched = 0;
+        bool finished = false;
+        http.DownLoad(new Dictionary<string, string> { ["wulumuqi_wulumuqi"] = "http://files.example/ArContent/Android/wulumuqi_wulumuqi" }, dir, () => finished = true, n => fetched += n);
+        h.Until(() => finished, "the download");
+        Assert.Equal(whole.Length - 1000, fetched);
+        Assert.Equal(whole, File.ReadAllBytes(Path.Combine(dir, "wulumuqi_wulumuqi")));
+        Assert.True(http.isDone);
+    }
+
+    [Fact]
+    public void Scan_HalfDownloadedPackage_OffersToDownloadAgain()
+    {
+        using Harness h = new Harness();
+        string dir = h.Install("wulumuqi");
+        PlayerPrefs.DeleteKey("download_wulumuqi");
+        File.WriteAllText(Path.Combine(dir, "wulumuqi_audio"), "--- ");
+        h.Run("show wulumuqi");
+        h.Until(() => Find("Canvas/Popup/WindowPop").activeInHierarchy, "the popup");
+        Assert.Equal("资源下载出现错误，是否重新下载？", Text("Canvas/Popup/WindowPop/background/Message"));
+        h.Run("click Canvas/Popup/WindowPop/background/TwoButton/Confirm");
+        Assert.False(Directory.Exists(dir));
+        h.Until(() => LoadingText != null && LoadingText.GetComponent<Renderer>().enabled, "the loading object of a fresh download");
+    }
+
+    [Fact]
+    public void Cancel_HidesLoadingAndRestartsScanning()
+    {
+        using Harness h = new Harness();
+        h.Run("show wulumuqi");
+        h.Until(() => LoadingText != null && LoadingText.GetComponent<Renderer>().enabled, "the loading object");
+        h.Wait(0.1f);
+        CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled = false;
+        Assert.Equal("tapped cancel", h.Run("tap cancel"));
+        Assert.False(Find("ResourceSystem/loading/text").GetComponent<Renderer>().enabled);
+        Assert.True(CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled);
+        Assert.True(Find("Canvas/ScanLine/line").activeInHierarchy);
+        Assert.False(CloudRecoTrackableEventHandler.Instance.focusOn);
+    }
+
+    [Fact]
+    public void Content_OnDevice_LoadsPlacedByMetadata_AlsoAfterRestart()
+    {
+        using Harness h = new Harness();
+        h.ShowInstalled("wulumuqi");
+        Transform content = Content("wulumuqi").transform;
+        Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), content.localScale);
+        Assert.Equal(new Vector3(0, 0.2f, 0), content.localPosition);
+        Assert.Equal(new Vector3(0, 90, 0), content.localEulerAngles);
+        Assert.True(Find("Canvas/TopPanel").activeInHierarchy);
+        Assert.IsType<NavigationSystem>(SystemManager.Instance.GetCurrentSys());
+        h.Restart();
+        h.Run("show wulumuqi");
+        h.Until(() => Content("wulumuqi") != null && Find("Canvas/TopPanel").activeInHierarchy, "the content after a restart");
+    }
+
+    [Fact]
+    public void Content_BundleMissing_OffersToDownloadAgain()
+    {
+        using Harness h = new Harness();
+        string dir = h.Install("hero");
+        File.Delete(Path.Combine(dir, "hero_audioanimator"));
+        h.Run("show hero");
+        h.Until(() => Find("Canvas/Popup/WindowPop").activeInHierarchy, "the popup");
+        Assert.Equal("资源出现错误，是否重新下载？", Text("Canvas/Popup/WindowPop/background/Message"));
+        h.Run("click Canvas/Popup/WindowPop/background/TwoButton/Confirm");
+        Assert.False(Directory.Exists(dir));
+        Assert.Equal(0, PlayerPrefs.GetInt("download_hero"));
+    }
+
+    [Fact]
+    public void LoseAndFind_PausesAndResumes_SecondPictureSwapsContent()
+    {
+        using Harness h = new Harness();
+        h.ShowInstalled("wulumuqi");
+        NavigationSystem guide = Sys<NavigationSystem>();
+        h.Wait(1);
+        h.Run("hide");
+        h.Wait(0.1f);
+        Assert.False(guide.isSystemActive);
+        Assert.Equal(Find("ResourceSystem"), guide.rootTransform.parent.gameObject);
+        h.Run("show wulumuqi");
+        h.Until(() => guide.isSystemActive, "the guide again");
+        Assert.Equal(Place, guide.rootTransform.parent.gameObject);
+        Assert.Contains("restart", guide.rootTransform.Find("main").GetComponent<Animator>().triggers);
+        h.Install("girl");
+        h.Run("show girl");
+        h.Until(() => Content("girl") != null, "the second picture's content");
+        Assert.False(guide.isSystemActive);
+        Assert.Equal(Find("ResourceSystem"), guide.rootTransform.parent.gameObject);
+    }
+
+    [Fact]
+    public void Metadata_ReadsWholeAndDecimalNumbers()
+    {
+        using Harness h = new Harness();
+        CloudMetaData data = new CloudMetaData(new TargetFinder.TargetSearchResult { MetaData = File.ReadAllText(Path.Combine(Root, "stubs", "content", "targets", "hero.json")) });
+        Assert.Equal(2f, data.wait);
+        Assert.Equal(1.2, data.size, 3);
+        Assert.Equal("hello", data.MusicAnimatorName);
+        Assert.Equal(new Vector3(0, -0.5f, 2), data.personTuoPosition);
+        Assert.Equal(new List<string> { "hero_audio", "hero_audioanimator" }, data.assetbundleDic);
+    }
+}
