@@ -73,6 +73,17 @@ public sealed class Harness : IDisposable
     public static AudioSource Sound(string name) => Find("AudioSystem/" + name)?.GetComponent<AudioSource>();
     public static string Text(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
+    /// <summary>What the action prints on standard output.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
+    }
+
     /// <summary>Puts a package's files on the device, as a finished download leaves them.</summary>
     public string Install(string prefix)
     {
