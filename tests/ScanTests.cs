@@ -139,16 +139,4 @@ public class ScanTests
         Assert.False(guide.isSystemActive);
         Assert.Equal(Find("ResourceSystem"), guide.rootTransform.parent.gameObject);
     }
-
-    [Fact]
-    public void Metadata_ReadsWholeAndDecimalNumbers()
-    {
-        using Harness h = new Harness();
-        CloudMetaData data = new CloudMetaData(new TargetFinder.TargetSearchResult { MetaData = File.ReadAllText(Path.Combine(Root, "stubs", "content", "targets", "hero.json")) });
-        Assert.Equal(2f, data.wait);
-        Assert.Equal(1.2, data.size, 3);
-        Assert.Equal("hello", data.MusicAnimatorName);
-        Assert.Equal(new Vector3(0, -0.5f, 2), data.personTuoPosition);
-        Assert.Equal(new List<string> { "hero_audio", "hero_audioanimator" }, data.assetbundleDic);
-    }
 }

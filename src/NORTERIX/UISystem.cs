@@ -1,7 +1,7 @@
 /*
  * Makes the UI panels from their views in Resources (prefeb/ plus the panel type) and keeps them by
- * type. Panels shown over the content (all but the top bar and the menu) go on panelStack once, so
- * that the top bar's close button hides them one at a time. ShowScan and AfterScanShow switch the
+ * type. A panel shown with push (any but the top bar and the menu) goes on panelStack once, so that
+ * the top bar's close button hides them one at a time. ShowScan and AfterScanShow switch the
  * menu panel between the scanning view and the view after a picture is recognised.
  */
 using System.Collections.Generic;
