@@ -6,7 +6,7 @@ using static Harness;
 
 public class CharacterTests
 {
-    const string Person = "ImageTarget/GameObject/{0}_{0}/person";
+    const string Person = "ImageTarget/GameObject/{0}_{0}/body";
 
     [Fact]
     public void Directly_PlaysAfterTheWaitAndWalksTheCheckpoints()
