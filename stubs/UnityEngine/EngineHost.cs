@@ -132,7 +132,7 @@ namespace UnityEngine
 
         internal static void Destroy(Object obj)
         {
-            if (obj != null && obj is not AssetBundle && !destroyQueue.Contains(obj)) destroyQueue.Add(obj);
+            if (obj != null && !destroyQueue.Contains(obj)) destroyQueue.Add(obj);
         }
 
         static void DestroyNow(Object obj)
