@@ -121,8 +121,6 @@ namespace UnityEngine
         public string tag { get => owner.tag; set => owner.tag = value; }
         public override string name { get => owner.name; set => owner.name = value; }
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-        public Component GetComponent(string type) => owner.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }
