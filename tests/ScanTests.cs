@@ -29,7 +29,7 @@ public class ScanTests
         h.Until(() => LoadingText != null, "the loading object");
         h.Wait(0.1f);
         Assert.Equal("tapped download", h.Run("tap download"));
-        h.Until(() => LoadingText.text.StartsWith("下载进度："), "progress");
+        h.Until(() => LoadingText.text.StartsWith("下载进度：") && ResourceSystem.Instance.IsDownloading(), "progress");
         h.Run("hide");
         h.Until(() => Find("Canvas/MenuPanel/Download").activeInHierarchy && Text("Canvas/MenuPanel/Download/Size") != "", "the 2D download view");
         Assert.Equal(Find("ResourceSystem"), Find("ResourceSystem/loading").transform.parent.gameObject);
