@@ -28,8 +28,8 @@ public class ButtonBoxFollow : MonoBehaviour {
     string prefix;
     NavigationSystem sys;
     /// <summary>
-    /// Stays None for download and cancel buttons and for types not matched below, so their clicks
-    /// reach the default post.
+    /// Stays None for download and cancel buttons, whose clicks OnClick handles alone, and for types
+    /// not matched below, so their clicks reach the default post.
     /// </summary>
     EVENT_TYPE curType = EVENT_TYPE.None;
 
@@ -246,9 +246,8 @@ public class ButtonBoxFollow : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs on pointer down. Every click plays the common button sound. The tag checks and the
-    /// switch both run, so a download or cancel button also reaches the default post with curType
-    /// None.
+    /// Runs on pointer down. Every click plays the common button sound. A download or cancel
+    /// button is handled by its tag branch alone; other buttons post by curType.
     /// </summary>
     public void OnClick(BaseEventData data) {
         print("click button : " + target.gameObject.name);
@@ -259,6 +258,7 @@ public class ButtonBoxFollow : MonoBehaviour {
             ResourceSystem.Instance.SwitchToLoad();
             ResourceSystem.Instance.LoadRemoteObject();
             SetVisable(false);
+            return;
         } else if (target.tag == "cancel") {
             // Cancel drops the focus, hides the loading view, restarts scanning and shows the scan
             // UI.
@@ -267,6 +267,7 @@ public class ButtonBoxFollow : MonoBehaviour {
             
             CloudRecoTrackableEventHandler.Instance.ReStartScan();
             UISystem.Instance.ShowScan(false, false);
+            return;
         }
         switch (curType)
         {

@@ -32,7 +32,9 @@ public class MenuTests
         using Harness h = TwoPackages();
         Assert.Equal(new[] { "Storyteller 0.8MB", "Talking Hero 1.2MB" },
             new[] { 0, 1 }.Select(i => Label(i, "Label") + " " + Label(i, "Size")).OrderBy(s => s));
-        h.Run("click " + Files + "Viewport/Content/ResourceItem", "click " + Files + "Bottom/Delete", "click Canvas/Popup/WindowPop/background/TwoButton/Cancel");
+        h.Run("click " + Files + "Viewport/Content/ResourceItem", "click " + Files + "Bottom/Delete");
+        Assert.False(CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled);
+        h.Run("click Canvas/Popup/WindowPop/background/TwoButton/Cancel");
         Assert.True(Directory.Exists(Path.Combine(h.Data, "Project_girl")) && Directory.Exists(Path.Combine(h.Data, "Project_hero")));
         h.Run("click " + Files + "Bottom/SelectAll", "click " + Files + "Bottom/Delete");
         h.Run("click Canvas/Popup/WindowPop/background/TwoButton/Confirm");
@@ -104,6 +106,7 @@ public class MenuTests
         Assert.True(Find(Menu + "RecoPanel/Camera").GetComponent<Button>().enabled);
         Assert.False(Active(Menu + "RecoPanel/Text"));
         Assert.StartsWith("Video saved: ", Text("Canvas/Popup/FloatPop/Text"));
+        Assert.True(CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled && Active("Canvas/ScanLine/line"));
         h.Wait(2.1f);
         Assert.False(Active("Canvas/Popup/FloatPop"));
     }

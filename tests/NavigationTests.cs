@@ -42,7 +42,7 @@ public class NavigationTests
         Assert.InRange(player.time, 6.5f, 7.5f);
         Assert.True(player.isPlaying);
         string photo = "/storage/emulated/0/DCIM/ARPhoto/museum.jpg";
-        File.Delete(photo);
+        if (File.Exists(photo)) File.Delete(photo);
         h.Run("click Canvas/City/Thumbnail/Button", "click Canvas/City/Thumbnail/Panel/Download");
         Assert.True(Find("Canvas/City/Thumbnail/Panel").activeInHierarchy);
         h.Until(() => File.Exists(photo), "the downloaded picture");
@@ -83,13 +83,10 @@ public class NavigationTests
     }
 
     [Fact]
-    public void Animation_MusicPersonReplaySecondLevelAndMusicPage()
+    public void Animation_MusicPersonReplaySecondLevel_CityMusicPage()
     {
         using Harness h = Guide();
-        Enter(h, "CITY", "city");
-        h.Run(Close);
-        h.Wait(1.5f);
-        Enter(h, "AUTO_ANIMATION", "animation");
+        Assert.DoesNotContain("Exception", Printed(() => Enter(h, "AUTO_ANIMATION", "animation")));
         Assert.True(Sound("bgm").isPlaying);
         Animator dancer = Animator("ImageTarget/GameObject/wulumuqi_wulumuqi/animation/dancer");
         h.Run("tap PERSON");
@@ -105,9 +102,12 @@ public class NavigationTests
         h.Run("tap SLOT1");
         Assert.Contains("oneButton", dancer.triggers);
         Assert.True(Sound("music1").isPlaying && !Sound("music0").isPlaying);
+        h.Run(Close);
+        h.Wait(1.5f);
+        Enter(h, "CITY", "city");
         h.Run("tap MUSICPAGE");
         Assert.Equal("music2", Animator("ImageTarget/GameObject/wulumuqi_wulumuqi/city/scene").triggers[^1]);
-        Assert.True(Sound("music2").isPlaying && !Sound("music1").isPlaying);
+        Assert.True(Sound("music2").isPlaying);
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public class ScanTests
         h.Run("show wulumuqi");
         h.Until(() => LoadingText != null, "the loading object");
         h.Wait(0.1f);
-        Assert.Equal("tapped download", h.Run("tap download"));
+        string tapped = Printed(() => Assert.Equal("tapped download", h.Run("tap download")));
         h.Until(() => LoadingText.text.StartsWith("下载进度：") && ResourceSystem.Instance.IsDownloading(), "progress");
         h.Run("hide");
         h.Until(() => Find("Canvas/MenuPanel/Download").activeInHierarchy && Text("Canvas/MenuPanel/Download/Size") != "", "the 2D download view");
@@ -39,6 +39,7 @@ public class ScanTests
         foreach (string file in Directory.GetFiles(Packages, "wulumuqi_*"))
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(Path.Combine(h.Data, "Project_wulumuqi", Path.GetFileName(file))));
         Assert.Equal(1, PlayerPrefs.GetInt("download_wulumuqi"));
+        Assert.DoesNotContain("Exception", tapped);
     }
 
     [Fact]
@@ -81,7 +82,7 @@ public class ScanTests
         h.Until(() => LoadingText != null && LoadingText.GetComponent<Renderer>().enabled, "the loading object");
         h.Wait(0.1f);
         CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled = false;
-        Assert.Equal("tapped cancel", h.Run("tap cancel"));
+        Assert.DoesNotContain("Exception", Printed(() => Assert.Equal("tapped cancel", h.Run("tap cancel"))));
         Assert.False(Find("ResourceSystem/loading/text").GetComponent<Renderer>().enabled);
         Assert.True(CloudRecoTrackableEventHandler.Instance.cloudRecoBehavior.enabled);
         Assert.True(Find("Canvas/ScanLine/line").activeInHierarchy);

@@ -1,8 +1,8 @@
 /*
  * Shows either a floating message or a modal window with one or two buttons, and pauses cloud
- * scanning while the window is up. Show picks the variant, rewires the buttons for this call and
- * turns scanning off. HideWindowPop closes the window, clears isShowing and turns scanning back
- * on. Every button press ends in HideWindowPop after any callback the caller gave.
+ * scanning while the window is up. Show picks the variant; for the window it rewires the buttons
+ * for this call and turns scanning off. HideWindowPop closes the window, clears isShowing and turns
+ * scanning back on. Every button press ends in HideWindowPop after any callback the caller gave.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,9 +42,6 @@ namespace NORTERIX
 
         public void Show(string msg,bool isFloat,bool isOne, UnityAction cancelcallback, UnityAction confirmcallback)
         {
-            // Pauses scanning. HideWindowPop is the matching call that resumes it with both flags
-            // true.
-            CloudRecoTrackableEventHandler.Instance.OpenScan(false, false);
             panelRoot.gameObject.SetActive(true);
             floatPop.gameObject.SetActive(isFloat);
             windowPop.gameObject.SetActive(!isFloat);
@@ -59,6 +56,9 @@ namespace NORTERIX
             }
             else
             {
+                // Pauses scanning while the window is up. HideWindowPop is the matching call that
+                // resumes it with both flags true.
+                CloudRecoTrackableEventHandler.Instance.OpenScan(false, false);
                 oneButtonPanel.gameObject.SetActive(isOne);
                 twoButtonPanel.gameObject.SetActive(!isOne);
                 // The same buttons are reused by every Show call, so old listeners are cleared
