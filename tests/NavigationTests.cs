@@ -107,7 +107,7 @@ public class NavigationTests
         Enter(h, "CITY", "city");
         h.Run("tap MUSICPAGE");
         Assert.Equal("music2", Animator("ImageTarget/GameObject/wulumuqi_wulumuqi/city/scene").triggers[^1]);
-        Assert.True(Sound("music2").isPlaying);
+        Assert.True(Sound("music2").isPlaying && !Sound("music1").isPlaying);
     }
 
     [Fact]
