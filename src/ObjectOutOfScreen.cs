@@ -24,7 +24,7 @@ public class ObjectOutOfScreen : MonoBehaviour {
     {
         target = tar;
         to = target.position;
-        angle = a;
+        angle = new Vector3(Mathf.Repeat(a.x, 360), Mathf.Repeat(a.y, 360), Mathf.Repeat(a.z, 360));
         needswitch = true;
     }
 

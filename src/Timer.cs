@@ -33,7 +33,7 @@ public class Timer : MonoBehaviour {
 		totleTime += Time.deltaTime;
         if (totleTime>=1)
         {
-            totleTime = 0;
+            totleTime -= 1;
             second++;
             // For example, after 75 counted seconds this shows "01:15".
             text.text = string.Format("{0:d2}:{1:d2}", (int)second/60, (int)second%60);

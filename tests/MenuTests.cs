@@ -42,6 +42,7 @@ public class MenuTests
         Assert.Equal("已删除", Text("Canvas/Popup/FloatPop/Text"));
         Assert.True(Active(Files + "Tip") && !Active(Files + "Bottom/Delete") && !Active(Files + "Bottom/SelectAll"));
         Assert.Null(SystemManager.Instance.GetSystemByPrefix("hero"));
+        Assert.DoesNotContain("Exception", Printed(() => h.Run("click Canvas/TopPanel/TitleBar/closebutton")));
     }
 
     [Fact]

@@ -108,6 +108,12 @@ public class NavigationTests
         h.Run("tap MUSICPAGE");
         Assert.Equal("music2", Animator("ImageTarget/GameObject/wulumuqi_wulumuqi/city/scene").triggers[^1]);
         Assert.True(Sound("music2").isPlaying && !Sound("music1").isPlaying);
+        h.Run(Close);
+        h.Wait(1.5f);
+        Enter(h, "AUTO_ANIMATION", "animation");
+        h.Run("hide");
+        h.Wait(0.1f);
+        Assert.False(Sound("bgm").isPlaying);
     }
 
     [Fact]

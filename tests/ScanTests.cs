@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using NORTERIX;
 using UnityEngine;
 using Vuforia;
@@ -43,16 +44,24 @@ public class ScanTests
     }
 
     [Fact]
-    public void Download_ResumesFromTheBytesOnDisk()
+    public void Download_StopWithTheLastFileWhole_IsNoSuccess_ThenResumesFromTheBytesOnDisk()
     {
-        using Harness h = new Harness();
+        using Harness h = new Harness(slowServer: true);
         string dir = Directory.CreateDirectory(Path.Combine(h.Data, "part")).FullName;
         byte[] whole = File.ReadAllBytes(Path.Combine(Packages, "wulumuqi_wulumuqi"));
         File.WriteAllBytes(Path.Combine(dir, "wulumuqi_wulumuqi"), whole.Take(1000).ToArray());
+        File.Copy(Path.Combine(Packages, "wulumuqi_image"), Path.Combine(dir, "wulumuqi_image"));
+        Dictionary<string, string> files = new[] { "wulumuqi_wulumuqi", "wulumuqi_image" }.ToDictionary(f => f, f => "http://files.example/ArContent/Android/" + f);
         HttpDownLoad http = new HttpDownLoad();
         long fetched = 0;
         bool finished = false;
-        http.DownLoad(new Dictionary<string, string> { ["wulumuqi_wulumuqi"] = "http://files.example/ArContent/Android/wulumuqi_wulumuqi" }, dir, () => finished = true, n => fetched += n);
+        http.DownLoad(files, dir, () => finished = true, n => fetched += n);
+        h.Until(() => fetched > 0, "the first bytes");
+        http.Close();
+        h.Until(() => new FileInfo(Path.Combine(dir, "wulumuqi_wulumuqi")).Length > 1000, "the stopped file closed");
+        Thread.Sleep(500);
+        Assert.False(finished || http.isDone);
+        http.DownLoad(files, dir, () => finished = true, n => fetched += n);
         h.Until(() => finished, "the download");
         Assert.Equal(whole.Length - 1000, fetched);
         Assert.Equal(whole, File.ReadAllBytes(Path.Combine(dir, "wulumuqi_wulumuqi")));

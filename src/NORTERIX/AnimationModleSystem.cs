@@ -16,6 +16,7 @@ namespace NORTERIX
             rootTrans.gameObject.SetActive(true);
             anim.speed = 1;
             anim.SetTrigger("startAnimator");
+            currentmusic = bgmmusic;
             AudioSystem.Instance.PlaySfx(prefix, bgmmusic, true);
         }
 

@@ -60,6 +60,7 @@ namespace NORTERIX
                 webRequest.Method = "HEAD";
                 HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
                 result += webResponse.ContentLength;
+                webResponse.Close();
             }
             return result;
         }
@@ -95,6 +96,7 @@ namespace NORTERIX
                     webRequest.Method = "HEAD";
                     HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
                     lenth = webResponse.ContentLength;
+                    webResponse.Close();
                     // Resume case: with 400 of 1000 bytes on disk, seek to 400 and request bytes
                     // from 400 onward. A file already at full length makes no body request.
                     if (result < lenth)
@@ -133,6 +135,9 @@ namespace NORTERIX
                     }
                     fileStream.Close();
                     fileStream.Dispose();
+                    // A file left short, by Close or an early end, ends the run unfinished.
+                    if (result < lenth)
+                        break;
                 }
                 // progress here reflects only the last file processed.
                 if (progress == 1 && j == keylist.Count)
@@ -222,7 +227,9 @@ namespace NORTERIX
             HttpWebRequest webRequest = WebRequest.Create(url) as HttpWebRequest;
             webRequest.Method = "HEAD";
             HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
-            return webResponse.ContentLength;
+            long length = webResponse.ContentLength;
+            webResponse.Close();
+            return length;
         }
 
 
@@ -260,9 +267,9 @@ namespace NORTERIX
                 if (callback != null)
                 {
                     callback(ret, content);
-                    www.Dispose();
                 }
             }
+            www.Dispose();
         }
 
         /// <summary>

@@ -254,6 +254,7 @@ namespace NORTERIX
                 Transform t = resourceScrollRoot.GetChild(i);
                 t.gameObject.SetActive(true);
                 t.GetComponent<Toggle>().isOn = false;
+                t.GetComponent<Toggle>().onValueChanged.RemoveListener(OnSelectSingle);
                 t.GetComponent<Toggle>().onValueChanged.AddListener(OnSelectSingle);
 
                 string projectName = PlayerPrefs.GetString(fileNames[i]);

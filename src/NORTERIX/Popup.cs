@@ -45,7 +45,6 @@ namespace NORTERIX
             panelRoot.gameObject.SetActive(true);
             floatPop.gameObject.SetActive(isFloat);
             windowPop.gameObject.SetActive(!isFloat);
-            isShowing = true;
 
             if (isFloat)
             {
@@ -59,6 +58,7 @@ namespace NORTERIX
                 // Pauses scanning while the window is up. HideWindowPop is the matching call that
                 // resumes it with both flags true.
                 CloudRecoTrackableEventHandler.Instance.OpenScan(false, false);
+                isShowing = true;
                 oneButtonPanel.gameObject.SetActive(isOne);
                 twoButtonPanel.gameObject.SetActive(!isOne);
                 // The same buttons are reused by every Show call, so old listeners are cleared

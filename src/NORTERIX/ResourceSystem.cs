@@ -615,7 +615,7 @@ namespace NORTERIX
 		/// <param name="prefix">Prefix.</param>
 		public void ReleaseResource(string prefix){
 			for (int i = 0; i < prefixAssetBundleDic[prefix].Count; i++) {
-				if (allAssetBundles [prefixAssetBundleDic [prefix] [i]] != null) {
+				if (allAssetBundles.ContainsKey (prefixAssetBundleDic [prefix] [i]) && allAssetBundles [prefixAssetBundleDic [prefix] [i]] != null) {
 					allAssetBundles [prefixAssetBundleDic [prefix] [i]].Unload (true);
                  
 				}
@@ -625,7 +625,8 @@ namespace NORTERIX
 			}
 			prefixAssetBundleDic.Remove (prefix);
             string tempName = prefix + "_" + prefix;
-            Destroy(createdGameObject[tempName]);
+            if (createdGameObject.ContainsKey(tempName))
+                Destroy(createdGameObject[tempName]);
             createdGameObject.Remove(tempName);
             Resources.UnloadUnusedAssets();
 
