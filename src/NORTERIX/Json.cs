@@ -1,5 +1,3 @@
-using LitJson;
-
 public enum BUTTON_TYPE
 {
     CITY = 0, FOOD, AUTO_ANIMATION,CITY_INFO,FOOD_INFO, PERSON,REPLAY,SECOND_MEAN_TYPE,SECOND_MUSICPAGE
@@ -29,22 +27,6 @@ namespace NORTERIX {
     public delegate void MsgArg0();
     public delegate void MsgArg1(object obj);
     public delegate void MsgArg2(object obj);
-
-    /// <summary>
-    /// Reads a JSON value as a string or as a number, whole or decimal.
-    /// </summary>
-    public static class JsonDataExtensions
-    {
-        public static string ValueAsString(this JsonData data)
-        {
-            return (string)data;
-        }
-
-        public static double ValueAsDouble(this JsonData data)
-        {
-            return data.IsDouble ? (double)data : data.IsLong ? (long)data : (int)data;
-        }
-    }
 }
 public delegate void CallBack();
 public delegate void CallBack<T>(T t);
