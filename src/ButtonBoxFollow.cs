@@ -96,8 +96,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                 MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(
                     (x) =>
                     {
-                        GameObject go = (GameObject)x;
-                        sys.OnClickCity(go);
+                        sys.OnClickCity((GameObject)x);
                     }));
                 break;
             case BUTTON_TYPE.AUTO_ANIMATION:
@@ -105,8 +104,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                 MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(
                     (x) =>
                     {
-                        GameObject go = (GameObject)x;
-                        sys.OnClickAnimation(go);
+                        sys.OnClickAnimation((GameObject)x);
                     }));
                 break;
             case BUTTON_TYPE.FOOD:
@@ -114,8 +112,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                 MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(
                     (x) =>
                     {
-                        GameObject go = (GameObject)x;
-                        sys.OnClickFood(go);
+                        sys.OnClickFood((GameObject)x);
                     }));
                 break;
             case BUTTON_TYPE.CITY_INFO:
@@ -126,8 +123,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                 MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(
                     (x) =>
                     {
-                        GameObject go = (GameObject)x;
-                        cs.OnClickCityInfo(go);
+                        cs.OnClickCityInfo((GameObject)x);
                     }));
                 break;
             case BUTTON_TYPE.FOOD_INFO:
@@ -136,8 +132,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                 MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(
                     (x) =>
                     {
-                        GameObject go = (GameObject)x;
-                        fs.OnClickFoodInfo(go);
+                        fs.OnClickFoodInfo((GameObject)x);
                     }));
                 break;
             case BUTTON_TYPE.PERSON:
@@ -158,8 +153,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                      (x) =>
                      {
                          // The posted argument is the bgm string from ButtonObjMap.
-                         string nameTmp = x.ToString();
-                         ss.Replay(nameTmp);
+                         ss.Replay(x.ToString());
                      }));
                 break;
             case BUTTON_TYPE.SECOND_MUSICPAGE:
@@ -216,7 +210,7 @@ public class ButtonBoxFollow : MonoBehaviour {
                         break;
                 }
                 //需要获取到命令是给角色用的还是给城市用的
-                if ((int)target.GetComponent<ButtonObjMap>().aimObject.GetComponent<ButtonObjMap>().button_type == (int)BUTTON_TYPE.CITY)
+                if (target.GetComponent<ButtonObjMap>().aimObject.GetComponent<ButtonObjMap>().button_type == BUTTON_TYPE.CITY)
                 {
                     CitySystem cs2 = sys.GetSubCitySystem(target.GetComponent<ButtonObjMap>().aimObject);
                     MsgSystem.Instance.AddListener(prefix, curType, new MsgArg1(

@@ -43,7 +43,7 @@ public class ButtonTarget : MonoBehaviour {
     private void Update()
     {
         // 控制button效果的CLOUD脚本,使button不绑定EventSystem
-        if ((bool)mycollider.enabled == true)
+        if (mycollider.enabled == true)
         {
             mycollider.enabled = false;
         }

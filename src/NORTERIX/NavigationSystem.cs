@@ -200,23 +200,17 @@ public class NavigationSystem : BaseSystem
 
     public CitySystem GetSubCitySystem(GameObject btn)
     {
-        CitySystem cs = (CitySystem)btnSystemMap[btn];
-
-        return cs;
+        return (CitySystem)btnSystemMap[btn];
     }
 
     public FoodSystem GetSubFoodSystem(GameObject btn)
     {
-        FoodSystem cs = (FoodSystem)btnSystemMap[btn];
-
-        return cs;
+        return (FoodSystem)btnSystemMap[btn];
     }
 
     public AnimationModleSystem GetAnimationSystem(GameObject btn)
     {
-        AnimationModleSystem cs = (AnimationModleSystem)btnSystemMap[btn];
-
-        return cs;
+        return (AnimationModleSystem)btnSystemMap[btn];
     }
 
     

@@ -83,7 +83,7 @@ namespace NORTERIX
 
 		void Update () {
 			if (needUpdate) {
-				x = (double)(downlength) / ((double)totalLength);
+				x = (double)downlength / totalLength;
 				loadtext.text = string.Format ("下载进度：{0:P1}", x);
 				UISystem.Instance.menupanel.SetDownloadProgress (x);
 			}
@@ -189,32 +189,28 @@ namespace NORTERIX
 			if (box == null) {
 				box = Resources.Load (resPath + "/"+name, typeof(GameObject)) as GameObject;
 			}
-			GameObject tempGo = GameObject.Instantiate (box) as GameObject;
-			return tempGo;
+			return GameObject.Instantiate (box);
 		}
 		public GameObject GenerateButtonbox(string name)
 		{
 			if (buttonBox == null) {
 				buttonBox = Resources.Load (resPath + "/"+name, typeof(GameObject)) as GameObject;
 			}
-			GameObject tempGo = GameObject.Instantiate (buttonBox) as GameObject;
-			return tempGo;
+			return GameObject.Instantiate (buttonBox);
 		}
 		public GameObject GenerateOptionItem(string name)
 		{
 			if (optionItem == null) {
 				optionItem = Resources.Load (resPath + "/"+name, typeof(GameObject)) as GameObject;
 			}
-			GameObject tempGo = GameObject.Instantiate (optionItem) as GameObject;
-			return tempGo;
+			return GameObject.Instantiate (optionItem);
 		}
 		public GameObject GenerateResourceItem()
 		{
 			if (resourceItem == null) {
 				resourceItem = Resources.Load (resPath + "/ResourceItem", typeof(GameObject)) as GameObject;
 			}
-			GameObject tempGo = GameObject.Instantiate (resourceItem) as GameObject;
-			return tempGo;
+			return GameObject.Instantiate (resourceItem);
 		}
 		/// <summary>
 		/// 加载加载缓冲面板prefab
@@ -473,7 +469,7 @@ namespace NORTERIX
 			yield return request;
 			start = 1;
 			if (request.asset != null) {
-				GameObject go = GameObject.Instantiate (request.asset as GameObject) as GameObject;
+				GameObject go = GameObject.Instantiate (request.asset as GameObject);
 				createdGameObject [assetName] = go;
 				Debug.Log ("异步加载资源完成");
 
@@ -733,8 +729,7 @@ namespace NORTERIX
             
         }
         public void Download(string name,string url,Action<bool,string> callBack){
-            string share = "";
-            share = "/storage/emulated/0/DCIM/ARPhoto";
+            string share = "/storage/emulated/0/DCIM/ARPhoto";
 			if (!Directory.Exists (share)) {
 				Directory.CreateDirectory (share);
 			}
